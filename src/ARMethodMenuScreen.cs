@@ -86,7 +86,7 @@ public class ARMethodMenuScreen : Menu
             // Touch positions have a bottom-left origin, so y is flipped and then shifted by the
             // group origin to match the group's coordinates.
             int xpos = (int)Input.touches[i].position.x - (int)(Screen.width * 0.1f);
-            int ypos = Screen.height - (int)(Input.touches[i].position.y) - (int)(Screen.height * 0.35f) - 20;
+            int ypos = Screen.height - (int)(Input.touches[i].position.y) - ((int)(Screen.height * 0.35f) - 20);
 
             if (xpos > Xpos && xpos < Xpos + boxWidth
                 && ypos > Ypos && ypos < boxHeight + Ypos)
@@ -140,7 +140,7 @@ public class ARMethodMenuScreen : Menu
 
 
             int xpos = (int)Input.touches[i].position.x - (int)(Screen.width * 0.1f);
-            int ypos = Screen.height - (int)(Input.touches[i].position.y) - (int)(Screen.height * 0.35f) - 20;
+            int ypos = Screen.height - (int)(Input.touches[i].position.y) - ((int)(Screen.height * 0.35f) - 20);
 
             if (xpos > Xpos && xpos < Xpos + boxWidth
                 && ypos > Ypos && ypos < boxHeight + Ypos)
@@ -199,7 +199,7 @@ public class ARMethodMenuScreen : Menu
 
 
             int xpos = (int)Input.touches[i].position.x - (int)(Screen.width * 0.1f);
-            int ypos = Screen.height - (int)(Input.touches[i].position.y) - (int)(Screen.height * 0.35f) - 20;
+            int ypos = Screen.height - (int)(Input.touches[i].position.y) - ((int)(Screen.height * 0.35f) - 20);
 
             if (xpos > Xpos && xpos < Xpos + boxWidth
                 && ypos > Ypos && ypos < boxHeight + Ypos)

@@ -83,7 +83,7 @@ public class AdesManager : MonoBehaviour {
 		}
 	}
 	
-	void onDestroy () {
+	void OnDestroy () {
 		
 		_adesManager = null;
 		

@@ -40,7 +40,7 @@ public class ClientInterfaces
     {
         // Ignored outside the Play state. Players announced before play starts are not created
         // here.
-        if (Level.gameState != Level.State.Play)
+        if (Level.gameState != Level.GameState.Started)
         {
             return;
         }
@@ -69,7 +69,7 @@ public class ClientInterfaces
     }
     public void addNewPowerUp(string data)
     {
-        if (Level.gameState != Level.State.Play)
+        if (Level.gameState != Level.GameState.Started)
         {
             return;
         }
@@ -88,7 +88,7 @@ public class ClientInterfaces
     }
     public void addNewGifts(string data)
     {
-        if (Level.gameState != Level.State.Play)
+        if (Level.gameState != Level.GameState.Started)
         {
             return;
         }

@@ -39,7 +39,11 @@ public class DustyWind  {
 
     public void draw()
     {
-       
+        GUI.color = new Color(1.0f, 1.0f, 1.0f, opacity);
+        for (int i = 0; i < number; i++)
+        {
+            tiniesWindDust[i].draw();
+        }
     }
 
     public void update()

@@ -13,12 +13,11 @@ public class DustyWindGanerator : MonoBehaviour {
 	
     void OnGUI()
     {
-      
+        dustWind.draw();
     }
 	// Update is called once per frame
 	void Update () 
     {
-        
-
+        dustWind.update();
 	}
 }

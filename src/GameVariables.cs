@@ -15,6 +15,7 @@ public class GameVariables
 		ClientGame,
 		SoloGame,
         GameObserver,
+        Dev,
 	}
 
     public enum ScreenNames

@@ -117,7 +117,7 @@ public class MultiplayersManager
         {
             return false;
         }
-        if (alljoynClient.ConnectToFoundName(gameName) != AlljoynClient.Status.OK)
+        if (alljoynClient.ConnectToFoundName(gameName) != 1)
         {
             return false;
         }

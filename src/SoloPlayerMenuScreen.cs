@@ -55,7 +55,7 @@ public class SoloPlayerMenuScreen : Menu
 		{
 			for (int column = 0; column < columns; column++)
 			{
-				if (levelIndex > levelCount)
+				if (levelIndex >= levelCount)
 				{
 					break;
 				}

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using alljoyn_unity;
-using PostureDetectionData;
 using System.Collections.Generic;
 
 /// <summary>
@@ -111,7 +109,7 @@ public class SubMenuManager : MonoBehaviour
 										popUpWindow = null;
 								} else if (status == 1) {
 										//Exit Button clicked
-										if ((int)GameVariables.gameMode == (int)GameVariables.GameMode.Host) {
+										if ((int)GameVariables.gameMode == (int)GameVariables.GameMode.ServerGame) {
 												ServerInterfaces.getServerInterfaces ().EndGame ();
 										}
 										Level.destroy ();

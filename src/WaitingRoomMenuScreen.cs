@@ -65,7 +65,7 @@ public class WaitingRoomMenuScreen : Menu
 			GUI.Box(new Rect((float)(8 + height), (float)rowY, (float)(width - (8 + height)), (float)height), WaitingRoomMenuScreen.waitingPlayersNames[i], this.fontGuiStyle2);
 			i++;
 		}
-		if (GameVariables.gameMode == GameVariables.GameMode.Server)
+		if (GameVariables.gameMode == GameVariables.GameMode.ServerGame)
 		{
 			width = 300;
 			height = (int)((float)width * 0.15f);
@@ -139,7 +139,7 @@ public class WaitingRoomMenuScreen : Menu
 
 	public override string update()
 	{
-		if (GameVariables.gameMode == GameVariables.GameMode.Server)
+		if (GameVariables.gameMode == GameVariables.GameMode.ServerGame)
 		{
 			// The server refreshes the joined players roughly every 2 seconds of accumulated time.
 			if (this.updatingPlayersNameTime > 2f)
