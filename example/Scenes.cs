@@ -138,14 +138,15 @@ public static class Scenes
 		Obj("UserDefinedTargetBuilder");
 
 		Texture2D[] icons = Texs("popUpIcon", "winIcon"), bgs = Texs("subMenuBg", "winBg"), circles = Texs("circle", "winCircle"), dots = Texs("brownDot", "winDot");
-		GameObject gui = Obj("GUI");
-		Add<Settings>(gui);
-		Add<UserTargetBulderMenu>(gui, u =>
+		// The start pop-up destroys its own object once Start is pressed, so it stands alone.
+		Add<UserTargetBulderMenu>(Obj("UserTargetBulderMenu"), u =>
 		{
 			u.buttonTex = Tex("button"); u.redButtonTex = Tex("redButton");
 			u.popUpIConsTex = icons; u.subMenuBgTex = bgs; u.cirecleTex = circles; u.brownDotTex = dots;
 			u.menuFont1 = Style(30); u.menuFont2 = Style(26);
 		});
+		GameObject gui = Obj("GUI");
+		Add<Settings>(gui);
 		Add<SubMenuManager>(gui, s =>
 		{
 			s.buttonTex = Tex("button"); s.redButtonTex = Tex("redButton");

@@ -149,9 +149,6 @@ public class EnemyAI : MonoBehaviour {
             {
                 transform.position = target;
             }
-            // The position is then set to the host position anyway, so the result each frame is
-            // the host position.
-            transform.position = target;
             if (damageScript != null)
             {
                 damageScript.setHealthRatio(enemyBean.getHealthRatio());

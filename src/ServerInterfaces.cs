@@ -91,7 +91,7 @@ public class ServerInterfaces  {
 				int reply = 1;
 				if (isTheGameStarted == true) {
 						reply = 2;
-		    } else if (waitingPlayersInTheRoom.Count > Mathf.Pow (2, Settings.maxMultiPlayerNamber + 1)) {
+		    } else if (waitingPlayersInTheRoom.Count >= Settings.maxMultiPlayerNamber) {
 						reply = 3;
 		    } else {
 						string name = data;
