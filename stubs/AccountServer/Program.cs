@@ -45,7 +45,7 @@ namespace AccountServer
         }
 
         static readonly List<User> Users = new List<User>(); // in sign-up order; locked while used
-        static readonly Regex Email = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        static readonly Regex Email = new Regex(@"^[^@\s]+@[^@\s]+\.[^@\s]+\z");
 
         public static async Task<int> Main(string[] args)
         {
@@ -80,7 +80,8 @@ namespace AccountServer
                         if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
                             length = int.Parse(line.Substring(15).Trim());
                     var body = new char[length];
-                    await reader.ReadBlockAsync(body, 0, length);
+                    if (length > 0)
+                        await reader.ReadBlockAsync(body, 0, length);
 
                     string target = requestLine.Length > 1 ? requestLine[1] : "";
                     var form = new Dictionary<string, string>();
