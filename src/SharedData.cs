@@ -56,7 +56,8 @@ public class SharedData{
 	/// </summary>
 	public void setStreamData(String data)
 	{
-		streamInputBuffer.setInputStreamBufferData(data);
+		// Locked so that the main thread never starts parsing a half-written snapshot.
+		lock(streamInputBuffer) streamInputBuffer.setInputStreamBufferData(data);
 		sharedDataUpdated = true;
 	}
 	
@@ -152,7 +153,7 @@ public class SharedData{
 		if(!streamInputBuffer.hasData())
 			return;
 		
-		streamInputBuffer.start();
+		lock(streamInputBuffer) streamInputBuffer.start();
 		
 		// Layout must match buildSharedDataString: a player count byte, then per player an id
 		// byte, a score short, a position and two direction bytes. After that comes an enemy count
