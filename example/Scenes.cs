@@ -138,13 +138,6 @@ public static class Scenes
 		Obj("UserDefinedTargetBuilder");
 
 		Texture2D[] icons = Texs("popUpIcon", "winIcon"), bgs = Texs("subMenuBg", "winBg"), circles = Texs("circle", "winCircle"), dots = Texs("brownDot", "winDot");
-		// The start pop-up destroys its own object once Start is pressed, so it stands alone.
-		Add<UserTargetBulderMenu>(Obj("UserTargetBulderMenu"), u =>
-		{
-			u.buttonTex = Tex("button"); u.redButtonTex = Tex("redButton");
-			u.popUpIConsTex = icons; u.subMenuBgTex = bgs; u.cirecleTex = circles; u.brownDotTex = dots;
-			u.menuFont1 = Style(30); u.menuFont2 = Style(26);
-		});
 		GameObject gui = Obj("GUI");
 		Add<Settings>(gui);
 		Add<SubMenuManager>(gui, s =>
@@ -164,6 +157,14 @@ public static class Scenes
 		Add<GunUpgradeGUI>(gui, g => { g.weaponTex = Texs("bulletsGun", "flameGun", "waterGun"); g.whiteTex = Tex("whiteTexture"); g.guiStyle = Style(20); });
 		Sounds();
 		Music();
+		// The start pop-up destroys its own object once Start is pressed, so it stands alone;
+		// it comes after SubMenuManager, whose Pause opens on the same Escape that leaves before Start.
+		Add<UserTargetBulderMenu>(Obj("UserTargetBulderMenu"), u =>
+		{
+			u.buttonTex = Tex("button"); u.redButtonTex = Tex("redButton");
+			u.popUpIConsTex = icons; u.subMenuBgTex = bgs; u.cirecleTex = circles; u.brownDotTex = dots;
+			u.menuFont1 = Style(30); u.menuFont2 = Style(26);
+		});
 
 		Add<LevelLoader>(Obj("LevelLoader"), l => l.levelContent = LevelContent());
 	}
@@ -200,15 +201,15 @@ public static class Scenes
 		GameObject fallingPoint = Obj("FallingPoint", content, new Vector3(0, 0, 0));
 		Add<SphereCollider>(fallingPoint, c => c.radius = 10);
 		GameObject balloon = Template("Balloon");
-		Add<PowerUpBalloon>(balloon, b => { b.fallingSpeed = 50; b.sqrDroppingDistance = 5; });
+		Add<PowerUpBalloon>(balloon, b => { b.fallingSpeed = 100; b.sqrDroppingDistance = 5; });
 		GameObject copter = Template("Copter");
-		Add<HelpHolder>(copter, h => { h.balloonGameObject = balloon; h.copterSound = Clip("copter"); h.speed = 100; });
+		Add<HelpHolder>(copter, h => { h.balloonGameObject = balloon; h.copterSound = Clip("copter"); h.speed = 200; });
 		Add<AdesManager>(content, a =>
 		{
 			a.fallingPoints = new[] { fallingPoint };
 			a.startPoint = Obj("CopterStart", content, new Vector3(-300, 100, 0)).transform;
 			a.endPoint = Obj("CopterEnd", content, new Vector3(300, 100, 0)).transform;
-			a.numberOfPowerUpsPerWaved = new[] { 1, 1, 0 };
+			a.numberOfPowerUpsPerWaved = new[] { 2, 1, 0 };
 			a.adesGameObjects = Gifts();
 			a.waitingTimeAverage = 1;
 			a.transportationsGamesObjects = new[] { copter };
@@ -307,7 +308,7 @@ public static class Scenes
 		GameObject teddy = Template("Teddy");
 		teddy.tag = "Enemy";
 		Add<Enemy>(teddy, e => e.enemyValue = 20);
-		Add<Damage>(teddy, d => { d.health = 60; d.bomingGameObject = explosion; });
+		Add<Damage>(teddy, d => { d.health = 150; d.bomingGameObject = explosion; });
 		Add<NavMeshAgent>(teddy, a => a.stoppingDistance = 20);
 		Add<SphereCollider>(teddy, c => c.radius = 12);
 		Add<EnemyAI>(teddy, a => { a.initialSpeed = 20; a.speedRatio = 1; });
@@ -322,7 +323,7 @@ public static class Scenes
 		GameObject eyes = Obj("Eyes", weakPoint);
 		Add<Renderer>(eyes);
 		ParticleEmitter particles = Add<ParticleEmitter>(eyes, p => { p.minSize = 20; p.maxSize = 40; p.minEnergy = 0.3f; p.maxEnergy = 0.4f; });
-		Add<LightingBallController>(eyes, l => { l.particleEmitter = particles; l.audioSource = Audio(eyes, "electricity"); l.speed = 20; });
+		Add<LightingBallController>(eyes, l => { l.particleEmitter = particles; l.audioSource = Audio(eyes, "electricity"); l.speed = 100; });
 		GameObject gun = Obj("ElectricGun", teddy);
 		Add<Renderer>(gun);
 		Add<SphereCollider>(gun, c => c.radius = 40);

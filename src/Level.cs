@@ -35,19 +35,20 @@ public class Level
 
 	/// <summary>
 	/// Keeps the score as the top score when it is higher, sends it for a stored login, closes the
-	/// multiplayer session and resets the states.
+	/// multiplayer session and resets the states and the score, so the next level starts at zero.
 	/// </summary>
 	public static void destroy ()
 	{
 		Time.timeScale = 1f;
 		SharedData.destroy ();
 		MultiplayersManager.getMultiplayerManager ().disconnect ();
-		if (GameVariables.playerScore > PlayerPrefs.GetInt ("TopScore")) {
+		if (GameVariables.playerScore > Settings.topScore) {
 			PlayerPrefs.SetInt ("TopScore", GameVariables.playerScore);
 		}
 		if (PlayerPrefs.GetInt ("validLoginInfo") == 1) {
 			AccountManager.updatePlayerScore (GameVariables.playerScore);
 		}
+		GameVariables.playerScore = 0;
 		gameState = GameState.NotRunning;
 		playerState = PlayerState.Playing;
 	}

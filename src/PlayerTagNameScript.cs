@@ -6,7 +6,6 @@ using UnityEngine;
 public class PlayerTagNameScript : MonoBehaviour
 {
 	public float height;
-	public GUIStyle font;
 
 	private string importantMessage;
 

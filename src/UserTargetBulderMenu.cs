@@ -186,9 +186,13 @@ public class UserTargetBulderMenu : MonoBehaviour
         }
         else
         {
-            // Escape returns to the menu only while no game field is detected.
+            // Escape returns to the menu only while no game field is detected; the same Escape
+            // opens SubMenuManager's Pause, so time is restarted for the menu.
             if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                Level.resume();
                 Application.LoadLevelAsync(GameVariables.ScreenNames.Menu3DScene.ToString());
+            }
         }
     }
 	
