@@ -7,14 +7,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum KeyCode { None, Escape, Return, UpArrow, DownArrow, RightArrow, LeftArrow, W, KeypadPlus, Space }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None, Escape, UpArrow, DownArrow, RightArrow, LeftArrow, W, KeypadPlus }
 
 	public struct Touch
 	{
 		public Vector2 position;
 		public int fingerId;
-		public TouchPhase phase;
 	}
 
 	public static class Input
@@ -32,7 +30,7 @@ namespace UnityEngine
 			mouseDown = click.HasValue;
 			if (click.HasValue) mousePosition = new Vector3(click.Value.x, Screen.height - click.Value.y, 0);
 			touches = finger.HasValue
-				? new[] { new Touch { position = new Vector2(finger.Value.x, Screen.height - finger.Value.y), fingerId = 0, phase = TouchPhase.Moved } }
+				? new[] { new Touch { position = new Vector2(finger.Value.x, Screen.height - finger.Value.y), fingerId = 0 } }
 				: new Touch[0];
 		}
 
@@ -58,7 +56,7 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get; internal set; }
 	}
 
-	public enum RuntimePlatform { OSXEditor, WindowsEditor, Android }
+	public enum RuntimePlatform { Android }
 
 	public static class Application
 	{
