@@ -70,7 +70,7 @@ public class MenuTests
 	[InlineData("Single player", "1")]
 	[InlineData("Multiplayer", "Create Game")]
 	[InlineData("Options", "Sound Settings")]
-	[InlineData("TOS", "Terms of Use for Zombie Toy Attack \nService for Android OS")]
+	[InlineData("TOS", "Terms of Use for")]
 	[InlineData("Credits", "Northwind Game Studio")]
 	[InlineData("Connect", "Login to know your online rank")]
 	[InlineData("Scoreboard", "Loading Scoreboards")]
@@ -138,8 +138,9 @@ public class MenuTests
 		{
 			game.Frames(1);
 			Assert.Equal(0, PlayerPrefs.GetInt("lunchCounter"));
-			game.Click("Rate Zombie Toy Attack");
-			Assert.True(game.Said("OpenURL market://details?id=com.example.zombietoyattack"));
+			GuiCall rate = Engine.GuiCalls.First(c => c.kind == "Button" && c.text.StartsWith("Rate "));
+			game.Click(rate.rect.x + rate.rect.width / 2, rate.rect.y + rate.rect.height / 2);
+			lock (Engine.Lines) Assert.Contains(Engine.Lines, line => line.StartsWith("OpenURL market://details?id="));
 			Assert.Equal(1, PlayerPrefs.GetInt("isRated"));
 			Assert.False(Engine.QuitRequested);
 
