@@ -36,7 +36,7 @@ public class Controller : MonoBehaviour {
     {
 		Level.gameState = Level.GameState.Started;
         //Unit test
-        if (Input.GetKey(KeyCode.KeypadPlus))
+        if (Input.GetKeyDown(KeyCode.KeypadPlus))
         {
             PlayersGenerator.getPlayerGenerator().createPlayer("Player" + playernamecount);
             playernamecount++;
@@ -84,13 +84,9 @@ public class Controller : MonoBehaviour {
 			movingDirection.Normalize();
 				
 		}
-		else
-		{
-			movingDirection = new Vector2(0,0);
-		}
 		
 		SharedData sharedData = SharedData.getSharedData();
-		PlayerBean playerBean = sharedData.getPlayerBean(playernamecount);
+		PlayerBean playerBean = sharedData.getPlayerBean(GameVariables.playerId);
 		if(playerBean != null)
 		{
 			playerBean.setMovingAction(movingDirection.normalized );

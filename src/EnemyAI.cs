@@ -159,12 +159,12 @@ public class EnemyAI : MonoBehaviour {
         }
 	}
     /// <summary>
-    /// The script runs only while the enemy is visible to some camera.
+    /// The script keeps running while the enemy is out of every camera's view: the host still
+    /// chases and publishes it, and a dead enemy is still destroyed.
     /// </summary>
     void OnBecameVisible() {
         enabled = true;
     }
     void OnBecameInvisible() {
-        enabled = false;
     }
 }

@@ -16,7 +16,7 @@ public class EuraScript : MonoBehaviour {
 	
 	void Update () {
 		float distance = (this.transform.position - hitingTarget).sqrMagnitude;
-		if ((distance < 10000) && isRocktLaunch) {
+		if ((distance < 10000) && !isRocktLaunch) {
 			isRocktLaunch = true;
 		}
 		if (isRocktLaunch) {

@@ -28,7 +28,7 @@ public class GlowingPointEffect
         this.opacity = 1;
 
         // Turns on the camera's twirl so it follows this point while it is alive.
-        twirlEffect = Camera.current.GetComponent<TwirlEffect>();
+        twirlEffect = Camera.main.GetComponent<TwirlEffect>();
         twirlEffect.enabled = true; 
     }
     public void draw()

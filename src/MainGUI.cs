@@ -42,10 +42,6 @@ public class MainGUI :UnityEngine.MonoBehaviour {
         UnityEngine.GUI.Box(new UnityEngine.Rect(500, 13, 150, 30), "" + (EnemyEmitter.waveCounter+1), font1);
 
 
-        // Drawn before the healthRatio check, so this bar appears even when the ratio is zero; its
-        // width is 150 * healtRatio, for example 0.4 gives 60 px.
-        UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(42, 13, (int)(150 * healtRatio), 30), healthBarTexture);
-
         if (healtRatio > 0f)
         {
             UnityEngine.GUI.color = UnityEngine.Color.white;
@@ -61,6 +57,7 @@ public class MainGUI :UnityEngine.MonoBehaviour {
         // The boss bar is drawn only while a boss ratio is positive and an icon has been set.
         if (MainGUI.mainEnemyRatio > 0f && MainGUI.enemyIcon != null)
         {
+            UnityEngine.GUI.color = UnityEngine.Color.white;
             UnityEngine.GUI.DrawTexture(new UnityEngine.Rect(UnityEngine.Screen.width - 190, 13, 150, 30), healthBarBgTexture);
 
             // Above 0.7 the bar is green, above 0.4 yellow, and otherwise red.

@@ -77,9 +77,9 @@ public class ScreenEffects : MonoBehaviour
 
 		// The twirl is switched off only when no glowing points remain. Each new point switches it
 		// back on.
-		if (glowingPointEffects.Count == 0 &&  Camera.current != null)
+		if (glowingPointEffects.Count == 0 &&  Camera.main != null)
 		{
-			TwirlEffect twirlEffect = Camera.current.GetComponent<TwirlEffect>();
+			TwirlEffect twirlEffect = Camera.main.GetComponent<TwirlEffect>();
 			if(twirlEffect != null)
 				twirlEffect.enabled = false ;
 		}

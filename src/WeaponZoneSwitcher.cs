@@ -66,7 +66,7 @@ public class WeaponZoneSwitcher : MonoBehaviour {
 				if(switchingAudioClip != null)
 					SoundManager.PlaySoundSimultaneously(switchingAudioClip);
 			
-				Vector2 glowingPoint = Camera.current.WorldToScreenPoint(gameObject.transform.position);
+				Vector2 glowingPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
 				// Screen y grows upward and is flipped for top-down GUI coordinates.
 				glowingPoint.y = Screen.height - glowingPoint.y;
 			

@@ -124,6 +124,12 @@ public class LevelTests
 			Assert.True(game.Until(() => Enemies().Length > 0, 100));
 			Vector3 p = Enemies()[0].transform.position;
 			Assert.True(Math.Abs(Math.Abs(p.x) - 150) <= 20 && Math.Abs(p.z - 150) <= 20);
+			// Out of the camera's view an enemy still walks and the host still publishes it.
+			GameObject walker = Enemies()[0];
+			walker.SendMessage("OnBecameInvisible");
+			game.Frames(5);
+			Assert.NotEqual(p, walker.transform.position);
+			Assert.True((walker.transform.position - SharedData.getSharedData().getEnemyBean(walker.GetComponent<Enemy>().getId()).getPosition()).magnitude < 1);
 			int most = 0;
 			Assert.True(Fight(game, () => { most = Math.Max(most, EnemyGenerator.enemiesValues); return game.Shows("You survived"); }, 600));
 			Assert.Equal(10, most);

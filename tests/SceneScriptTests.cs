@@ -41,6 +41,11 @@ public class SceneScriptTests
 			Assert.Equal(new Vector2(1, 0), SharedData.getSharedData().getPlayerBean(0).getFireDirection());
 			game.Key(KeyCode.KeypadPlus);
 			Assert.Equal("Player0", SharedData.getSharedData().getPlayerBean(1).getPlayerName());
+			// The local player keeps the input after a player is added, and arrow keys move it.
+			game.Click(Screen.width / 2, Screen.height / 2 - 100);
+			Assert.Equal(new Vector2(0, 1), SharedData.getSharedData().getPlayerBean(0).getFireDirection());
+			game.Key(KeyCode.RightArrow);
+			Assert.Equal(new Vector2(1, 0), SharedData.getSharedData().getPlayerBean(0).getMovingAction());
 		}
 	}
 
@@ -78,15 +83,21 @@ public class SceneScriptTests
 	}
 
 	[Fact]
-	public void EuraScriptFliesStraightAtItsTargetAndIsGoneFarBeyondIt()
+	public void EuraScriptFliesStraightAtItsTargetLaunchesRocketsInRangeAndIsGoneFarBeyondIt()
 	{
 		using (Game game = new Game())
 		{
+			GameObject rocket = new GameObject("Rocket");
+			rocket.SetActive(false);
 			EuraScript eura = new GameObject("Eura").AddComponent<EuraScript>();
+			eura.rockt = rocket;
 			eura.speed = 1000;
 			eura.setHitingTarget(new Vector3(0, 0, -100));
 			game.Frames(1);
 			Assert.Equal(new Vector3(0, 0, -20), eura.transform.position);
+			Assert.Null(GameObject.Find("Rocket(Clone)"));
+			game.Frames(1);
+			Assert.NotNull(GameObject.Find("Rocket(Clone)"));
 			Assert.True(game.Until(() => !eura, 100));
 			Assert.True(Engine.FrameCount > 50);
 		}
