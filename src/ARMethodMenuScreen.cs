@@ -202,7 +202,7 @@ public class ARMethodMenuScreen : Menu
             int ypos = Screen.height - (int)(Input.touches[i].position.y) - ((int)(Screen.height * 0.35f) - 20);
 
             if (xpos > Xpos && xpos < Xpos + boxWidth
-                && ypos > Ypos && ypos < boxHeight + Ypos)
+                && ypos > Ypos && ypos < 70 + Ypos)
             {
                 Existtouch = true;
                 break;

@@ -30,8 +30,8 @@ public class LoseSubScreen : Menu {
 						int x;
 						int y;
 						Vector2 pos = Input.touches [i].position;
-						x = ((int)pos.x);
-						y = Screen.height - (int)Input.touches [i].position.y;
+						x = ((int)pos.x) - (int)(Screen.width * 0.2f);
+						y = Screen.height - (int)Input.touches [i].position.y - (Screen.height - height) / 2;
 						if (x > rectOk.x && x < rectOk.x + rectOk.width && y > rectOk.y && y < rectOk.y + rectOk.height) {
 								GUI.color = Color.yellow;
 								break;

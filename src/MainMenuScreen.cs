@@ -40,9 +40,9 @@ public class MainMenuScreen : Menu
 			int n =(int) touchPostion.x;
 			int j = Screen.height - (int) Input.touches[i].position.y ;
 			
-			// The test uses boxStartY, but the button is drawn boxPadding+1 pixels lower, so the
-			// highlight zone sits 5 pixels above the drawn button.
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			// The button is drawn boxPadding+1 pixels below boxStartY, and the test uses that same
+			// rectangle.
+			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -74,7 +74,7 @@ public class MainMenuScreen : Menu
 			int n =(int) touchPostion.x;
 			int j = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -102,7 +102,7 @@ public class MainMenuScreen : Menu
 			int n =(int) touchPostion.x;
 			int j = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -129,7 +129,7 @@ public class MainMenuScreen : Menu
 			int n =(int) touchPostion.x;
 			int j = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;

@@ -79,7 +79,7 @@ public class MessageWindow  {
 				GUI.BeginGroup (new Rect (x, y, width, height));
 				GUI.Box (new Rect (widthDot / 2, 12f, width - widthDot - 12, height - 20), content, font1);
 				GUI.EndGroup ();
-				GUIUtility.RotateAroundPivot (0f, new Vector2 (0f, 0f));	
+				GUIUtility.RotateAroundPivot (5, new Vector2 (x + width / 2, y + height / 2));	
 	    }
 	
 		public void  update ( ) {
