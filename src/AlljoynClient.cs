@@ -159,8 +159,10 @@ public class AlljoynClient  {
             sMsgBus.RegisterBusListener(sBusListener);
             clientText += "Client BusListener Registered.\n";
         }
-
-
+        else
+        {
+            return 0;
+        }
 
         status = sMsgBus.FindAdvertisedName(string.Empty);
         return 2;
@@ -192,12 +194,12 @@ public class AlljoynClient  {
         {
 
             AllJoyn.InterfaceDescription testIntf = sMsgBus.GetInterface(INTERFACE_NAME);
-            proxyBus.AddInterface(testIntf);
-            //Method Call
             if (testIntf == null)
             {
                 return string.Empty;
             }
+            proxyBus.AddInterface(testIntf);
+            //Method Call
             AllJoyn.Message reply = new AllJoyn.Message(sMsgBus);
             AllJoyn.MsgArgs args = new AllJoyn.MsgArgs(1);
             args[0].Set(data);
@@ -233,6 +235,7 @@ public class AlljoynClient  {
                     {
                         basicClient.listOfGames.Add(gameName);
                     }
+                    basicClient.sFoundName = name;
                 }
                 clientText += "Client FoundAdvertisedName(name=" + name + ", prefix=" + namePrefix + ")\n";
                 

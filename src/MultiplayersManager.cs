@@ -57,6 +57,11 @@ public class MultiplayersManager
             {
                 return false;
             }
+            // Any earlier server is disconnected before a new one replaces it.
+            if (alljoynServer != null)
+            {
+                alljoynServer.disconnect();
+            }
             alljoynServer = new AllJoynServer(gameKey, interfacesNames.Length, signalsNames.Length);
             alljoynServer.addInterfaces(serverInterfaces.joinRoom, interfacesNames[0], 0);
             alljoynServer.addInterfaces(serverInterfaces.register, interfacesNames[1], 1);

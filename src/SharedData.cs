@@ -325,7 +325,7 @@ public class SharedData{
 		{
 			try{
 				//counting idle time for every user, to kick it when player does not reponse
-				foreach(PlayerBean playerBean in playersBeans.Values)
+				foreach(PlayerBean playerBean in new ArrayList(playersBeans.Values))
 				{
 					// A player idle longer than maxIdlePlayerTime seconds is removed. Otherwise
 					// idle time grows by frame time.

@@ -74,14 +74,15 @@ public class WaitingRoomMenuScreen : Menu
 			GUI.color = Color.white;
 			bool pressed = false;
 			int startButtonX = buttonX;
-			// Picks the red texture while any touch is inside the button rectangle. Touch y counts
-			// from the screen bottom, so it is flipped to GUI's top-down y.
+			// Picks the red texture while any touch is inside the drawn button rectangle. Touch y
+			// counts from the screen bottom, so it is flipped to GUI's top-down y, and the touch is
+			// moved into the group's coordinates.
 			for (int j = 0; j < Input.touchCount; j++)
 			{
 				Vector2 position = Input.touches[j].position;
-				int x = (int)position.x;
-				int y = Screen.height - (int)Input.touches[j].position.y;
-				if (x > startButtonX && x < startButtonX + width && y > buttonY && y < buttonY + height)
+				int x = (int)position.x - (int)((float)Screen.width * 0.05f);
+				int y = Screen.height - (int)Input.touches[j].position.y - (int)((float)Screen.height * 0.25f);
+				if (x > startButtonX && x < startButtonX + width && y > buttonY + 5 && y < buttonY + 5 + height)
 				{
 					pressed = true;
 					break;
