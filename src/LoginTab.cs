@@ -150,6 +150,7 @@ public class LoginTab {
                     content = "Faild to login";
                 }
 
+                signinIEObject.Dispose();
                 signinIEObject = null;
             }
 

@@ -19,13 +19,16 @@ namespace UnityEngine
 		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly Dictionary<string, HttpClient> clients = new Dictionary<string, HttpClient>();
 		readonly Task request;
 		public string text { get; private set; } = "";
 		public string error { get; private set; }
 		public bool isDone { get { return request.IsCompleted; } }
+
+		/// <summary>The response is released as soon as it is read, so nothing is left to free here.</summary>
+		public void Dispose() { }
 
 		/// <summary>One client for each http_proxy setting, read when the request is made.</summary>
 		static HttpClient Client()
