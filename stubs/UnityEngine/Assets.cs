@@ -147,12 +147,11 @@ namespace UnityEngine
 	{
 		public float fieldOfView = 60;
 
-		/// <summary>The camera tagged MainCamera; the current camera is that one too.</summary>
+		/// <summary>The camera tagged MainCamera.</summary>
 		public static Camera main
 		{
 			get { return Engine.Live().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
 		}
-		public static Camera current { get { return main; } }
 
 		/// <summary>A plain pinhole projection: pixels from the bottom-left, z the depth in front.</summary>
 		public Vector3 WorldToScreenPoint(Vector3 position)
