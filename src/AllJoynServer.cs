@@ -212,12 +212,14 @@ public class AllJoynServer  {
                 AllJoyn.InterfaceDescription.Member member = intf.GetMember(basicServer.interfacesNames[i]);
                 status = AddMethodHandler(member, delegate(AllJoyn.InterfaceDescription.Member mbr, AllJoyn.Message message)
                 {
-                    AllJoyn.MsgArgs outArgs = new AllJoyn.MsgArgs(1);
-                    outArgs[0] = interfaceHandeler.handelRequest(message);
-                    AllJoyn.QStatus replyStatus = MethodReply(message, outArgs);
-                    if (!replyStatus)
+                    using (AllJoyn.MsgArgs outArgs = new AllJoyn.MsgArgs(1))
                     {
-                        serverText += "Server Error sending reply " + replyStatus.ToString() + "\n";
+                        outArgs[0] = interfaceHandeler.handelRequest(message);
+                        AllJoyn.QStatus replyStatus = MethodReply(message, outArgs);
+                        if (!replyStatus)
+                        {
+                            serverText += "Server Error sending reply " + replyStatus.ToString() + "\n";
+                        }
                     }
                 });
                 if (!status)
@@ -238,9 +240,12 @@ public class AllJoynServer  {
             bool sent = false;
             for (int i = 0; i < sessions.Count; i++)
             {
-                AllJoyn.MsgArgs args = new AllJoyn.MsgArgs(1);
-                args[0].Set(data);
-                AllJoyn.QStatus status = Signal(null, sessions[i], member, args);
+                AllJoyn.QStatus status;
+                using (AllJoyn.MsgArgs args = new AllJoyn.MsgArgs(1))
+                {
+                    args[0].Set(data);
+                    status = Signal(null, sessions[i], member, args);
+                }
                 if (status)
                 {
                     sent = true;

@@ -200,14 +200,16 @@ public class AlljoynClient  {
             }
             proxyBus.AddInterface(testIntf);
             //Method Call
-            AllJoyn.Message reply = new AllJoyn.Message(sMsgBus);
-            AllJoyn.MsgArgs args = new AllJoyn.MsgArgs(1);
-            args[0].Set(data);
-            AllJoyn.QStatus status = proxyBus.MethodCallSynch(SERVICE_NAME, name, args, reply, 5000, 0);
-            if (status)
+            using (AllJoyn.Message reply = new AllJoyn.Message(sMsgBus))
+            using (AllJoyn.MsgArgs args = new AllJoyn.MsgArgs(1))
             {
-                string msg = (string)reply[0];
-                return msg;
+                args[0].Set(data);
+                AllJoyn.QStatus status = proxyBus.MethodCallSynch(SERVICE_NAME, name, args, reply, 5000, 0);
+                if (status)
+                {
+                    string msg = (string)reply[0];
+                    return msg;
+                }
             }
         }
 

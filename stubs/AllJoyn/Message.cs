@@ -20,7 +20,7 @@ namespace AllJoynUnity
             public static explicit operator string(MsgArg arg) => arg?.value;
         }
 
-        public class MsgArgs
+        public class MsgArgs : System.IDisposable
         {
             readonly MsgArg[] args;
 
@@ -39,9 +39,11 @@ namespace AllJoynUnity
             public int Length => args.Length;
 
             internal string[] Values() => System.Array.ConvertAll(args, a => a.value);
+
+            public void Dispose() { }
         }
 
-        public class Message
+        public class Message : System.IDisposable
         {
             public enum Type : byte { Invalid = 0, MethodCall = 1, MethodReturn = 2, Error = 3, Signal = 4 }
 
@@ -63,6 +65,8 @@ namespace AllJoynUnity
 
             public string Sender { get; }
             public uint SessionId { get; }
+
+            public void Dispose() { }
         }
 
         public class InterfaceDescription
