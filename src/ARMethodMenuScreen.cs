@@ -227,7 +227,7 @@ public class ARMethodMenuScreen : Menu
 
         drawFont.alignment = TextAnchor.MiddleCenter;
         drawFont.wordWrap = true;
-        if (GUI.Button(new Rect(Xpos, Ypos, boxWidth, (int)(70 * 1f)), "Press me if you are not sure what we are talking about", drawFont))
+        if (GUI.Button(new Rect(Xpos, Ypos, boxWidth, 70), "Press me if you are not sure what we are talking about", drawFont))
         {
 
             if (this.buttonAudioClip != null)

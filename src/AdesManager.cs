@@ -105,7 +105,7 @@ public class AdesManager : MonoBehaviour {
 				var fallingPosition = fallingPointsPositions [fallingPointIndex];
 				// The integer Random.Range excludes its upper bound, so radius 3 gives offsets
 				// from -3 to 2 on x and z.
-				fallingPosition += new Vector3 ((float)UnityEngine.Random.Range (-fallingPointsRadius [fallingPointIndex], fallingPointsRadius [fallingPointIndex]), 0, (float)UnityEngine.Random.Range (-fallingPointsRadius [fallingPointIndex], fallingPointsRadius [fallingPointIndex]));
+				fallingPosition += new Vector3 (UnityEngine.Random.Range (-fallingPointsRadius [fallingPointIndex], fallingPointsRadius [fallingPointIndex]), 0, UnityEngine.Random.Range (-fallingPointsRadius [fallingPointIndex], fallingPointsRadius [fallingPointIndex]));
 				int powerUpId = UnityEngine.Random.Range (0, adesGameObjects.Length);
 				helpHolder.setData (adesGameObjects [powerUpId], (endPoint.position - startPoint.position).magnitude, fallingPosition);
 				time = 0;

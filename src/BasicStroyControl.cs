@@ -25,7 +25,7 @@ public class BasicStroyControl : MonoBehaviour {
 	void Start () {
 		Screen.orientation = ScreenOrientation.LandscapeLeft;
 		//adaptation to screen size, assuming that the original story image is twice the screen height
-		scalefactor = ((float)Screen.width) / ((float)storyTexture.width);
+		scalefactor = (float)Screen.width / storyTexture.width;
 
 		blender = 0.1f;
 		// Starts at 1 because each phase blends from the previous target, so the target arrays

@@ -274,10 +274,10 @@ public class ClientInterfaces
             byte dirX = (byte)((int)(127f * shootingDirection.x) + 128);
             byte dirY = (byte)((int)(127f * shootingDirection.y) + 128);
 
-            streamOutputBuffer.addData((object)(byte)GameVariables.playerId);
-            streamOutputBuffer.addData((object)position);
-            streamOutputBuffer.addData((object)dirX);
-            streamOutputBuffer.addData((object)dirY);
+            streamOutputBuffer.addData((byte)GameVariables.playerId);
+            streamOutputBuffer.addData(position);
+            streamOutputBuffer.addData(dirX);
+            streamOutputBuffer.addData(dirY);
             // Interface 2 is updatedata. The host's reply is handed back to the caller unparsed.
             string reply = MultiplayersManager.getMultiplayerManager().callRemoteServer(2, streamOutputBuffer.getStreamData());
             return reply;
@@ -288,7 +288,7 @@ public class ClientInterfaces
     public void iAmDead()
     {
         streamOutputBuffer.flush();
-        streamOutputBuffer.addData((object)(byte)GameVariables.playerId);
+        streamOutputBuffer.addData((byte)GameVariables.playerId);
         // Interface 3 is iAmDead, and the message carries only the player id byte.
         MultiplayersManager.getMultiplayerManager().callRemoteServer(3, streamOutputBuffer.getStreamData());
     }
@@ -296,7 +296,7 @@ public class ClientInterfaces
     public void updateMyGun(string gunName)
     {
         streamOutputBuffer.flush();
-        streamOutputBuffer.addData((object)(byte)GameVariables.playerId);
+        streamOutputBuffer.addData((byte)GameVariables.playerId);
         streamOutputBuffer.addData(gunName);
         // Interface 4 is UpdateMyGun. The message is the id byte followed by the gun name.
         MultiplayersManager.getMultiplayerManager().callRemoteServer(4, streamOutputBuffer.getStreamData());

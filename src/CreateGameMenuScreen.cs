@@ -143,10 +143,10 @@ public class CreateGameMenuScreen : Menu
         {
 
 
-            int xpos = (int)Input.touches[i].position.x - (int)xPadding;
+            int xpos = (int)Input.touches[i].position.x - xPadding;
             // Touch y is flipped to a top-left origin and shifted by the group offset to match hit
             // testing against group coordinates.
-            int ypos = Screen.height - (int)(Input.touches[i].position.y) - (int)yPadding;
+            int ypos = Screen.height - (int)(Input.touches[i].position.y) - yPadding;
 
             if (xpos > Xpos && xpos < Xpos + boxWidth
                 && ypos > Ypos && ypos < boxHeight + Ypos)

@@ -151,7 +151,7 @@ public class EnemyEmitter : MonoBehaviour
                     waveCounter++;
                     if (waveCounter < wavesDurationTime.Length)
                         showNextWavePopUpMessage();
-                    if ((int)GameVariables.gameMode == (int)GameVariables.GameMode.ServerGame)
+                    if (GameVariables.gameMode == GameVariables.GameMode.ServerGame)
                     {
                         ServerInterfaces interfaces = ServerInterfaces.getServerInterfaces();
                         interfaces.NextWave(waveCounter);

@@ -66,9 +66,9 @@ public class ScoreBoardScreen : Menu
 		  Rect rowBox = new Rect(posX+colNumber*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxHight-spaceGab*2,boxHight-spaceGab*2);
 		  // The row holding the stored local user name is tinted yellow; other rows are grey.
 		  if(user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		   GUI.Box(rowBox,name,fontGuiStyle2);
@@ -76,9 +76,9 @@ public class ScoreBoardScreen : Menu
 		   //col2;
 		   rowBox = new Rect(posX+boxHight + colNumber*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxWidth-spaceGab*2-boxHight,boxHight-spaceGab*2);
 		  if(user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		 // User names are cut to 15 characters to fit the cell.
@@ -90,9 +90,9 @@ public class ScoreBoardScreen : Menu
 		   
 		   rowBox = new Rect(posX+1*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxWidth-spaceGab*2,boxHight-spaceGab*2);
 		   if(user!= null && user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		   GUI.Box(rowBox,score,fontGuiStyle2);
@@ -112,9 +112,9 @@ public class ScoreBoardScreen : Menu
 		   
 		  Rect rowBox = new Rect(posX+colNumber*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxHight-spaceGab*2,boxHight-spaceGab*2);
 		  if(user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		   GUI.Box(rowBox,name,fontGuiStyle2);
@@ -122,9 +122,9 @@ public class ScoreBoardScreen : Menu
 		   //col2;
 		   rowBox = new Rect(posX+boxHight + colNumber*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxWidth-spaceGab*2-boxHight,boxHight-spaceGab*2);
 		  if(user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		  if(user!= null && user.Length>15)
@@ -135,9 +135,9 @@ public class ScoreBoardScreen : Menu
 		   colNumber = 3;
 		   rowBox = new Rect(posX+colNumber*boxWidth+spaceGab,posY+i*boxHight+spaceGab,boxWidth-spaceGab*2,boxHight-spaceGab*2);
 		  if(user == PlayerPrefs.GetString("userName"))
-				GUI.color = new Color((float)0.9,(float)0.9,0,1);
+				GUI.color = new Color(0.9f,0.9f,0,1);
 		  else 
-				GUI.color = new Color((float)0.7,(float)0.7,(float)0.7,1);
+				GUI.color = new Color(0.7f,0.7f,0.7f,1);
 		  GUI.DrawTexture(rowBox,whiteTex);		   
 		   GUI.color = new Color(0,0,0,1);
 		   GUI.Box(rowBox,score,fontGuiStyle2);

@@ -219,7 +219,7 @@ public class SharedData{
 			
 			float heal = streamInputBuffer.getByte();
 			// Health byte 0..255 maps to 0..1. Rotation maps to degrees, so 128 gives about 180.7.
-			heal = (float)heal / 255f;
+			heal = heal / 255f;
 			float yRotation = streamInputBuffer.getByte();
 			yRotation = yRotation * 360 / 255;
 			

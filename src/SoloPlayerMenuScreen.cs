@@ -21,19 +21,19 @@ public class SoloPlayerMenuScreen : Menu
 		this.buttonTex = buttonTex;
 		this.fontGuiStyle1 = fontGuiStyle1;
 		this.fontGuiStyle2 = fontGuiStyle2;
-		this.whiteTex = ((Texture2D)Resources.Load("GUIResources/whiteTexture"));
-		this.lockTex = ((Texture2D)Resources.Load("GUIResources/lock"));
-		this.orangeBoxTex = ((Texture2D)Resources.Load("GUIResources/orangeBox"));
-		this.blackBoxTex = ((Texture2D)Resources.Load("GUIResources/blackBox"));
+		this.whiteTex = (Texture2D)Resources.Load("GUIResources/whiteTexture");
+		this.lockTex = (Texture2D)Resources.Load("GUIResources/lock");
+		this.orangeBoxTex = (Texture2D)Resources.Load("GUIResources/orangeBox");
+		this.blackBoxTex = (Texture2D)Resources.Load("GUIResources/blackBox");
 	}
 
 	public override void draw()
 	{
 		GUI.color = new Color(0f, 0f, 0f, 0.6f);
-		int groupWidth = (int)((float)Screen.width * 0.9f);
-		int groupHeight = (int)((float)Screen.height * 0.6f);
-		GUI.BeginGroup(new Rect((float)((int)((float)Screen.width * 0.05f)), (float)((int)((float)Screen.height * 0.35f) - 20), (float)groupWidth, (float)groupHeight));
-		GUI.DrawTexture(new Rect(0f, 0f, (float)groupWidth, (float)groupHeight), this.whiteTex);
+		int groupWidth = (int)(Screen.width * 0.9f);
+		int groupHeight = (int)(Screen.height * 0.6f);
+		GUI.BeginGroup(new Rect((int)(Screen.width * 0.05f), (int)(Screen.height * 0.35f) - 20, groupWidth, groupHeight));
+		GUI.DrawTexture(new Rect(0f, 0f, groupWidth, groupHeight), this.whiteTex);
 		GUI.color = Color.yellow;
 		GUI.color = Color.blue;
 		int levelCount = 30;
@@ -46,7 +46,7 @@ public class SoloPlayerMenuScreen : Menu
 		// Cells are 70 px wide including the gap. Example: an 800 px screen gives a 720 px group,
 		// 10 columns, ceil(30/10) = 3 rows, offsetX = (720 - 700) / 2 = 10.
 		int columns = groupWidth / (boxSize + horizontalGap);
-		int rows = (int)Mathf.Ceil((float)levelCount / (float)columns);
+		int rows = (int)Mathf.Ceil((float)levelCount / columns);
 		int offsetX = (groupWidth - columns * (boxSize + horizontalGap)) / 2;
 		int offsetY = (groupHeight - rows * (boxSize + verticalGap)) / 2;
 		int levelIndex = 0;
@@ -61,10 +61,10 @@ public class SoloPlayerMenuScreen : Menu
 				}
 				if (levelIndex <= lastOpenLevel)
 				{
-					GUI.DrawTexture(new Rect((float)(offsetX + column * (boxSize + horizontalGap)), (float)(offsetY + row * (boxSize + verticalGap)), (float)boxSize, (float)boxSize), this.orangeBoxTex);
+					GUI.DrawTexture(new Rect(offsetX + column * (boxSize + horizontalGap), offsetY + row * (boxSize + verticalGap), boxSize, boxSize), this.orangeBoxTex);
 					// Labels are one-based while levelIndex and the saved lastOpenLevel are
 					// zero-based.
-					if (GUI.Button(new Rect((float)(offsetX + column * (boxSize + horizontalGap)), (float)(offsetY + row * (boxSize + verticalGap) + 2), (float)boxSize, (float)boxSize), string.Empty + (levelIndex + 1), this.fontGuiStyle1))
+					if (GUI.Button(new Rect(offsetX + column * (boxSize + horizontalGap), offsetY + row * (boxSize + verticalGap) + 2, boxSize, boxSize), string.Empty + (levelIndex + 1), this.fontGuiStyle1))
 					{
 						// The chosen zero-based index becomes the starting wave.
 						EnemyEmitter.waveCounter = levelIndex;
@@ -80,8 +80,8 @@ public class SoloPlayerMenuScreen : Menu
 				}
 				else
 				{
-					GUI.DrawTexture(new Rect((float)(offsetX + column * (boxSize + horizontalGap)), (float)(offsetY + row * (boxSize + verticalGap)), (float)boxSize, (float)boxSize), this.blackBoxTex);
-					GUI.Box(new Rect((float)(offsetX + column * (boxSize + horizontalGap)), (float)(offsetY + row * (boxSize + verticalGap)), (float)boxSize, (float)boxSize), this.lockTex);
+					GUI.DrawTexture(new Rect(offsetX + column * (boxSize + horizontalGap), offsetY + row * (boxSize + verticalGap), boxSize, boxSize), this.blackBoxTex);
+					GUI.Box(new Rect(offsetX + column * (boxSize + horizontalGap), offsetY + row * (boxSize + verticalGap), boxSize, boxSize), this.lockTex);
 				}
 				levelIndex++;
 			}

@@ -109,7 +109,7 @@ public class SubMenuManager : MonoBehaviour
 										popUpWindow = null;
 								} else if (status == 1) {
 										//Exit Button clicked
-										if ((int)GameVariables.gameMode == (int)GameVariables.GameMode.ServerGame) {
+										if (GameVariables.gameMode == GameVariables.GameMode.ServerGame) {
 												ServerInterfaces.getServerInterfaces ().EndGame ();
 										}
 										Level.destroy ();

@@ -52,12 +52,12 @@ public class TinyWindDust
 		// otherwise past minus its size on the left. Vertical drift is never checked.
 		if (this.direction.x > 0f)
 		{
-			if (this.position.x > (float)(Screen.width + this.size))
+			if (this.position.x > Screen.width + this.size)
 			{
 				this.isDone = true;
 			}
 		}
-		else if (this.position.x < (float)(-(float)this.size))
+		else if (this.position.x < -this.size)
 		{
 			this.isDone = true;
 		}
@@ -65,6 +65,6 @@ public class TinyWindDust
 
 	public void draw()
 	{
-		GUI.DrawTexture(new Rect((float)((int)this.position.x), (float)((int)this.position.y), (float)this.size, (float)this.size), this.dustTex);
+		GUI.DrawTexture(new Rect((int)this.position.x, (int)this.position.y, this.size, this.size), this.dustTex);
 	}
 }

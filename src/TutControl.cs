@@ -70,7 +70,7 @@ bool inrect = false;
     Vector2 fingerPos = Input.touches[i].position;
     int x = (int)fingerPos.x;
     // Touch y counts up from the bottom, but GUI rects count down from the top.
-    int y =(int) (Screen.height -( (int)Input.touches[i].position.y));
+    int y = Screen.height - (int)Input.touches[i].position.y;
 
     if(x >rect.x && x < (rect.x +rect.width) && y >rect.y && y < (rect.y + rect.height)){
     inrect = true;

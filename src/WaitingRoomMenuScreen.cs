@@ -40,13 +40,13 @@ public class WaitingRoomMenuScreen : Menu
 	public override void draw()
 	{
 		GUI.color = new Color(0f, 0f, 0f, 1f);
-		GUI.BeginGroup(new Rect((float)((int)((float)Screen.width * 0.05f)), (float)((int)((float)Screen.height * 0.25f)), (float)((int)((float)Screen.width * 0.7f)), (float)((int)((float)Screen.height * 0.7f))));
-		GUI.Box(new Rect(0f, 0f, (float)((int)((float)Screen.width * 0.7f)), (float)((int)((float)Screen.height * 0.7f))), string.Empty);
+		GUI.BeginGroup(new Rect((int)(Screen.width * 0.05f), (int)(Screen.height * 0.25f), (int)(Screen.width * 0.7f), (int)(Screen.height * 0.7f)));
+		GUI.Box(new Rect(0f, 0f, (int)(Screen.width * 0.7f), (int)(Screen.height * 0.7f)), string.Empty);
 		GUI.color = Color.white;
-		GUI.Box(new Rect(0f, 0f, (float)((int)((float)Screen.width * 0.7f)), 65f), "Players List", this.fontGuiStyle);
+		GUI.Box(new Rect(0f, 0f, (int)(Screen.width * 0.7f), 65f), "Players List", this.fontGuiStyle);
 		GUI.skin.textField.font = this.fontGuiStyle2.font;
 		GUI.color = Color.white;
-		int buttonX = ((int)((float)Screen.width * 0.7f) - 200) / 2;
+		int buttonX = ((int)(Screen.width * 0.7f) - 200) / 2;
 		int buttonY = 80;
 		int width = 200;
 		int height = 40;
@@ -60,17 +60,17 @@ public class WaitingRoomMenuScreen : Menu
 			// the 65 px title box.
 			rowY += rowSpacing;
 			GUI.color = Color.red;
-			GUI.Box(new Rect(3f, (float)rowY, (float)height, (float)height), string.Empty + (i + 1), this.fontGuiStyle2);
+			GUI.Box(new Rect(3f, rowY, height, height), string.Empty + (i + 1), this.fontGuiStyle2);
 			GUI.color = Color.white;
-			GUI.Box(new Rect((float)(8 + height), (float)rowY, (float)(width - (8 + height)), (float)height), WaitingRoomMenuScreen.waitingPlayersNames[i], this.fontGuiStyle2);
+			GUI.Box(new Rect(8 + height, rowY, width - (8 + height), height), WaitingRoomMenuScreen.waitingPlayersNames[i], this.fontGuiStyle2);
 			i++;
 		}
 		if (GameVariables.gameMode == GameVariables.GameMode.ServerGame)
 		{
 			width = 300;
-			height = (int)((float)width * 0.15f);
-			buttonX = (int)((float)Screen.width * 0.15);
-			buttonY = (int)((float)Screen.height * 0.7f) - height - 10;
+			height = (int)(width * 0.15f);
+			buttonX = (int)(Screen.width * 0.15);
+			buttonY = (int)(Screen.height * 0.7f) - height - 10;
 			GUI.color = Color.white;
 			bool pressed = false;
 			int startButtonX = buttonX;
@@ -80,8 +80,8 @@ public class WaitingRoomMenuScreen : Menu
 			for (int j = 0; j < Input.touchCount; j++)
 			{
 				Vector2 position = Input.touches[j].position;
-				int x = (int)position.x - (int)((float)Screen.width * 0.05f);
-				int y = Screen.height - (int)Input.touches[j].position.y - (int)((float)Screen.height * 0.25f);
+				int x = (int)position.x - (int)(Screen.width * 0.05f);
+				int y = Screen.height - (int)Input.touches[j].position.y - (int)(Screen.height * 0.25f);
 				if (x > startButtonX && x < startButtonX + width && y > buttonY + 5 && y < buttonY + 5 + height)
 				{
 					pressed = true;
@@ -90,13 +90,13 @@ public class WaitingRoomMenuScreen : Menu
 			}
 			if (pressed)
 			{
-				GUI.DrawTexture(new Rect((float)startButtonX, (float)(buttonY + 5), (float)width, (float)height), this.redButtonTex);
+				GUI.DrawTexture(new Rect(startButtonX, buttonY + 5, width, height), this.redButtonTex);
 			}
 			else
 			{
-				GUI.DrawTexture(new Rect((float)startButtonX, (float)(buttonY + 5), (float)width, (float)height), this.buttonTex);
+				GUI.DrawTexture(new Rect(startButtonX, buttonY + 5, width, height), this.buttonTex);
 			}
-			if (GUI.Button(new Rect((float)startButtonX, (float)(buttonY + 5), (float)width, (float)height), "Start Game", this.fontGuiStyle))
+			if (GUI.Button(new Rect(startButtonX, buttonY + 5, width, height), "Start Game", this.fontGuiStyle))
 			{
 				if (this.buttonAudioClip != null)
 				{
@@ -114,11 +114,11 @@ public class WaitingRoomMenuScreen : Menu
 			if (ClientInterfaces.getClientInterfaces().startGameInitilizing)
 			{
 				GUI.color = Color.green;
-				GUI.Box(new Rect(0f, (float)((int)((float)Screen.height * 0.6f)), (float)((int)((float)Screen.width * 0.7f)), 65f), "Wait for other players to join", this.fontGuiStyle2);
+				GUI.Box(new Rect(0f, (int)(Screen.height * 0.6f), (int)(Screen.width * 0.7f), 65f), "Wait for other players to join", this.fontGuiStyle2);
 			}
 			else
 			{
-				GUI.Box(new Rect(0f, (float)((int)((float)Screen.height * 0.6f)), (float)((int)((float)Screen.width * 0.7f)), 65f), "Wait for the server to start", this.fontGuiStyle2);
+				GUI.Box(new Rect(0f, (int)(Screen.height * 0.6f), (int)(Screen.width * 0.7f), 65f), "Wait for the server to start", this.fontGuiStyle2);
 			}
 			if (ClientInterfaces.getClientInterfaces().serverStartPlaying)
 			{

@@ -20,7 +20,7 @@ public class smoothCamera : MonoBehaviour {
 	
 	void LateUpdate ()
     {
-		if(!(bool)target)
+		if(!target)
 		{
 			GameObject[] playerList = GameObject.FindGameObjectsWithTag("TankerPlayer"); 
 			for(int i  = 0 ; i < playerList.Length ; i ++)
