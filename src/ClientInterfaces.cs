@@ -219,8 +219,7 @@ public class ClientInterfaces
             StreamInputBuffer inputBuffer = new StreamInputBuffer();
             inputBuffer.setInputStreamBufferData(reply);
             inputBuffer.start();
-            int playerId = inputBuffer.getByte();
-            return playerId;
+            return inputBuffer.getByte();
         }
         return 0;
     }

@@ -35,8 +35,8 @@ public class CreditsScreen : Menu
         whiteTex = (Texture2D)Resources.Load("GUIResources/whiteTexture");
 
         // The text asset "Lega" must exist in Resources, otherwise .text throws.
-        TextAsset aluStrText = (TextAsset)Resources.Load("Lega");
-        legaString = aluStrText.text;
+        TextAsset legaStrText = (TextAsset)Resources.Load("Lega");
+        legaString = legaStrText.text;
 
 
     }

@@ -29,9 +29,8 @@ public class DustyWind  {
 
             int intervalSize = Random.Range(size, size * 2);
             Vector2 startPosition = new Vector2(Random.Range(Screen.width +intervalSize, -intervalSize), Random.Range(-intervalSize, Screen.height + intervalSize));
-            Vector2 direction1 = direction;
 
-            tiniesWindDust[i] = new TinyWindDust(dustyText, startPosition, direction1, Random.Range(windSpeed, windSpeed * 2), intervalSize, opacity);
+            tiniesWindDust[i] = new TinyWindDust(dustyText, startPosition, direction, Random.Range(windSpeed, windSpeed * 2), intervalSize, opacity);
 
         }
 
@@ -56,11 +55,10 @@ public class DustyWind  {
             {
                 int intervalSize = Random.Range(size, size * 2);
                 Vector2 startPosition = new Vector2(-intervalSize, Random.Range(-intervalSize, Screen.height + intervalSize));
-                Vector2 direction1 = direction;
 
-                tiniesWindDust[i] = new TinyWindDust(dustyText, startPosition, direction1, windSpeed, intervalSize, opacity);
+                tiniesWindDust[i] = new TinyWindDust(dustyText, startPosition, direction, windSpeed, intervalSize, opacity);
 
-                tiniesWindDust[i].initilize(dustyText, startPosition, direction1, Random.Range(windSpeed, windSpeed * 2), intervalSize, opacity);
+                tiniesWindDust[i].initilize(dustyText, startPosition, direction, Random.Range(windSpeed, windSpeed * 2), intervalSize, opacity);
                
 
             }

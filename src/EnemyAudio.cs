@@ -12,9 +12,9 @@ public class EnemyAudio : MonoBehaviour {
 	/// silence.
 	/// </summary>
 	void OnDestroy() {
-		int randomOOS = Random.Range(0, enemiesDieSounds.Length+1);
-		if (randomOOS<enemiesDieSounds.Length && enemiesDieSounds[randomOOS]!=null) {
-			SoundManager.PlaySoundSimultaneously(enemiesDieSounds[randomOOS]);	
+		int soundIndex = Random.Range(0, enemiesDieSounds.Length+1);
+		if (soundIndex<enemiesDieSounds.Length && enemiesDieSounds[soundIndex]!=null) {
+			SoundManager.PlaySoundSimultaneously(enemiesDieSounds[soundIndex]);	
 		}
 	}
 

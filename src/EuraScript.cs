@@ -15,8 +15,8 @@ public class EuraScript : MonoBehaviour {
 	}
 	
 	void Update () {
-		float distance = (this.transform.position - hitingTarget).sqrMagnitude;
-		if ((distance < 10000) && !isRocktLaunch) {
+		float sqrDistance = (this.transform.position - hitingTarget).sqrMagnitude;
+		if ((sqrDistance < 10000) && !isRocktLaunch) {
 			isRocktLaunch = true;
 		}
 		if (isRocktLaunch) {
@@ -25,7 +25,7 @@ public class EuraScript : MonoBehaviour {
 		this.transform.position += speed * direction * Time.deltaTime;
 		
 		// Squared distance, so 1000000 means 1000 units from the target.
-		if (distance > 1000000) {
+		if (sqrDistance > 1000000) {
 			Destroy (gameObject);
 		}
 	}

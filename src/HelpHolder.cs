@@ -36,7 +36,7 @@ public class HelpHolder : MonoBehaviour {
 	void Update () {
 		Vector3 normalUnitVector;
 		GameObject balloonGameObjectInstance;
-		PowerUpBalloon powerUpBalloonHome;
+		PowerUpBalloon powerUpBalloon;
 		
 		{
 			var normalVector = (destination - gameObject.transform.position);
@@ -60,8 +60,8 @@ public class HelpHolder : MonoBehaviour {
 				if (fallingPositionVector.sqrMagnitude < Mathf.Pow (Time.deltaTime * speed * 2, 2)) {
 					throwTheAde = true;
 					balloonGameObjectInstance = (GameObject)Instantiate (balloonGameObject, fallingPosition, Quaternion.identity);
-					powerUpBalloonHome = balloonGameObjectInstance.GetComponent<PowerUpBalloon> ();
-					powerUpBalloonHome.serPowerUp (adeGameObject);
+					powerUpBalloon = balloonGameObjectInstance.GetComponent<PowerUpBalloon> ();
+					powerUpBalloon.serPowerUp (adeGameObject);
 				}
 			}
 		}

@@ -67,8 +67,7 @@ public class JoinGameMenuScreen : Menu
 
         int offsetgame = h1 + 20;
 
-        List<string> gameNameList = new List<string>();
-        gameNameList = MultiplayersManager.getMultiplayerManager().getAvailableGames();
+        List<string> gameNameList = MultiplayersManager.getMultiplayerManager().getAvailableGames();
 
         int tagY = offsetY;
     
@@ -113,24 +112,24 @@ public class JoinGameMenuScreen : Menu
 
 
                 MultiplayersManager.getMultiplayerManager().connectToGame(gameNameList[i]);
-                int myIDInTheRoom = ClientInterfaces.getClientInterfaces().joinRoom();
+                int joinReply = ClientInterfaces.getClientInterfaces().joinRoom();
 
-                if (myIDInTheRoom == 2)
+                if (joinReply == 2)
                 {
                     headerMessage = "Game was started";
                 }
-                else if (myIDInTheRoom == 3)
+                else if (joinReply == 3)
                 {
                     headerMessage = "Full Room";
                 }
-                else if (myIDInTheRoom == 0)
+                else if (joinReply == 0)
                 {
                     headerMessage = "Server Down";
                 }
                 else
                 {
                     currentAction = "WaitingRoom";
-                    WaitingRoomMenuScreen.myIdInTheRoom = myIDInTheRoom;
+                    WaitingRoomMenuScreen.myIdInTheRoom = joinReply;
                     GameVariables.gameMode = GameVariables.GameMode.ClientGame;
                 }
                  

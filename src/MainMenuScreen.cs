@@ -37,12 +37,12 @@ public class MainMenuScreen : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
 			// The button is drawn boxPadding+1 pixels below boxStartY, and the test uses that same
 			// rectangle.
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY+ boxPadding+1 && y < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -71,10 +71,10 @@ public class MainMenuScreen : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY+ boxPadding+1 && y < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -99,10 +99,10 @@ public class MainMenuScreen : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY+ boxPadding+1 && y < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;
@@ -126,10 +126,10 @@ public class MainMenuScreen : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY+ boxPadding+1 && j < boxHeight +boxStartY+ boxPadding+1)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY+ boxPadding+1 && y < boxHeight +boxStartY+ boxPadding+1)
 			{
 				hasHit = true;
 				break;

@@ -38,12 +38,12 @@ public class MultiPlayerScrren : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
 			// Same touch highlight test as the main menu, with y flipped from touch space to GUI
 			// space.
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY && y < boxHeight +boxStartY)
 			{
 				hasHit = true;
 				break;
@@ -67,10 +67,10 @@ public class MultiPlayerScrren : Menu
 		for (int i =0;i<Input.touchCount;i++)
 		{
 			Vector2 touchPostion = Input.touches[i].position;
-			int n =(int) touchPostion.x;
-			int j = Screen.height - (int) Input.touches[i].position.y ;
+			int x =(int) touchPostion.x;
+			int y = Screen.height - (int) Input.touches[i].position.y ;
 			
-			if(n> boxStartX && n< boxStartX + boxWidth && j > boxStartY && j < boxHeight +boxStartY)
+			if(x> boxStartX && x< boxStartX + boxWidth && y > boxStartY && y < boxHeight +boxStartY)
 			{
 				hasHit = true;
 				break;

@@ -55,7 +55,7 @@ public class RateMeScreen : MonoBehaviour
     		
 			// Three buttons share the space under the text: (540 - 260 - 50) / 3 = 76 px each, the
 			// last ending at y 508.
-			int btnH = (dh - 260 - margin*5)/3;
+			int btnH = (dh - labelY - margin*5)/3;
     		
 			
 			// This changes the shared skin, so later buttons keep this font.

@@ -109,7 +109,6 @@ public class ServerInterfaces  {
 				PlayersGenerator playerGenerator = PlayersGenerator.getPlayerGenerator ();
 				int playerId = playerGenerator.createPlayer (data);
 				if (playerId != -1 ) {
-						PlayerBean pb = SharedData.getSharedData ().getPlayerBean (playerId);
 						StreamOutputBuffer tempBuffer = new StreamOutputBuffer ();
 						tempBuffer.addData ((byte)playerId);
 						tempBuffer.addData ((byte)(SharedData.getSharedData ().playersBeans.Count - 1));

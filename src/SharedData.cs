@@ -372,11 +372,11 @@ public class SharedData{
 			}
 			
 			if(GameVariables.gameMode == GameVariables.GameMode.ClientGame){
-				string foo = ClientInterfaces.getClientInterfaces().updateMyData();
+				string reply = ClientInterfaces.getClientInterfaces().updateMyData();
 				// An empty reply counts as a failed call. More than 10 failures in a row set
 				// Disconnected, which ends this loop at its next check.
-				if(foo != string.Empty){
-					setStreamData(foo);
+				if(reply != string.Empty){
+					setStreamData(reply);
 					callingFaildNumber = 0;
 				}
 				else{

@@ -70,8 +70,8 @@ public class WeaponZoneSwitcher : MonoBehaviour {
 				// Screen y grows upward and is flipped for top-down GUI coordinates.
 				glowingPoint.y = Screen.height - glowingPoint.y;
 			
-				Vector2 foo = new Vector2(Screen.width * 0.1f, Screen.width * 0.1f);
-				ScreenEffects.addGlowingPoint(glowingPoint, foo * 3f, foo, 1000f, 3f);
+				Vector2 glowingSize = new Vector2(Screen.width * 0.1f, Screen.width * 0.1f);
+				ScreenEffects.addGlowingPoint(glowingPoint, glowingSize * 3f, glowingSize, 1000f, 3f);
 						
 				GunSwitcher gunSwitcher = collider.gameObject.GetComponentInChildren<GunSwitcher>();
 				Player player = collider.gameObject.GetComponent<Player>();
