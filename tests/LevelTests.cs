@@ -1,5 +1,5 @@
 // The AR level played through the example's level scene (start on the poster, controls and HUD,
-// waves, fighting, power-ups, losing, pause, the top score), then the rules those jobs rest on.
+// waves, fighting, power-ups, losing, pause, the top score), then the rules they rest on.
 using System;
 using System.Linq;
 using UnityEngine;

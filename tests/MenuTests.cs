@@ -1,5 +1,5 @@
 // The menu side of the game (launch, tutorial, main menu, rate prompt, options, texts, level
-// choice, sound), played through the example's scenes, and the rules those jobs rest on.
+// choice, sound), played through the example's scenes, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,7 +1,8 @@
 // Multiplayer between two devices: this test process is one, and an example host started as a
-// child process (its own PlayerPrefs file and display name) is the other. The jobs (create, join,
-// start, play together, leave), then the rules they rest on: the join replies, the room list
-// signal, the SharedData snapshot, the register and update replies and the client's disconnect count.
+// child process (its own PlayerPrefs file and display name) is the other. What the players do
+// (create, join, start, play together, leave), then the rules they rest on: the join replies, the
+// room list signal, the SharedData snapshot, the register and update replies and the client's
+// disconnect count.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
